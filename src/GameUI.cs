@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MoreMountains.NiceVibrations;
 using System.Collections;
 
 public class GameUI : MonoBehaviour {
@@ -66,6 +65,7 @@ public class GameUI : MonoBehaviour {
 	}
 
 	public void ResetSettings() {
+		lifePanel.DestroyAllChildren();
 		/* SET LIFES */
 		for(int i = 0; i < GameplayController.instance.NUMBER_OF_LIFES; i++) {
 			GameObject go = Instantiate(lifeImagePrefab, lifePanel) as GameObject;

@@ -1,9 +1,7 @@
-using GoogleMobileAds.Api;
 using UnityEngine;
 
 using System;
 using System.Collections.Generic;
-using GoogleMobileAds.Common;
 using PaperPlaneTools;
 
 public class AdMobController : MonoBehaviour

@@ -54,6 +54,7 @@ public class CreamTrail : MonoBehaviour
     {
         line.positionCount = creamPoints.Count;
         line.SetPositions(ToVector3Array(creamPoints));
+        GetComponent<EdgeCollider2D>().points = creamPoints.ToArray();
     }
 
     public bool CheckCreamTrailLengthLimit()

@@ -240,18 +240,34 @@ public class EnemiesGenerator : MonoBehaviour {
 	}
 }
 
-struct RangeFloat {
-	private float min;
-	private float max;
+[System.Serializable]
+public struct RangeFloat {
+	public float Min;
+	public float Max;
 
 	public RangeFloat (float min, float max) {
-		this.min = min;
-		this.max = max;
+		this.Min = min;
+		this.Max = max;
 
 		Assert.IsTrue (min < max);
 	}
 
 	public bool ValueInRange (float value) {
-		return min <= value && value <= max;
+		return Min <= value && value <= Max;
+	}
+
+	public float RandomValue () {
+		return Random.Range (Min, Max);
+	}
+}
+
+[System.Serializable]
+public struct RangeInt {
+	public int Min;
+	public int Max;
+
+	// Max inclusive.
+	public int RandomValue () {
+		return Random.Range (Min, Max + 1);
 	}
 }

@@ -183,7 +183,7 @@ public class SoundManager : MonoBehaviour
     public void PlayOnBeeKillSfx()
     {
         if(sfxIsOn)
-            sfxAS.PlayOneShot(ant2_clip);
+            sfxAS.PlayOneShot(bee_clip);
     }
 
     public void PlayOnFireflyKillSfx()

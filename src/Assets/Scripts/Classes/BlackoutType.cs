@@ -1,0 +1,4 @@
+public enum BlackoutType {
+    Linear,
+    Step
+}

@@ -1,0 +1,12 @@
+public enum EnemyType
+{
+    Ant,
+    Ant1 = Ant,
+    Ant2,
+    Spider,
+    Spider2,
+    Bee,
+    Firefly,
+    Centipide,
+    Centipede = Centipide
+}

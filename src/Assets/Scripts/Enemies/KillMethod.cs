@@ -1,0 +1,6 @@
+public enum KillMethod
+{
+    Tap,
+    Swipe,
+    Shockwave
+}

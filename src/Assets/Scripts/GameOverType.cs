@@ -1,0 +1,4 @@
+public enum GameOverType {
+	BugOnEye,
+	BeeKill
+}

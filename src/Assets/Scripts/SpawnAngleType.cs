@@ -1,0 +1,7 @@
+public enum SpawnAngleType
+{
+    Small,
+    Medium,
+    Large,
+    Random
+}

@@ -1,0 +1,9 @@
+public enum CameraControl
+{
+    Accelerometer,
+    FingerFollow,
+    Joystick,
+    ClosestBug,
+    StrongesBug,
+    ClosestPlusAcc
+}

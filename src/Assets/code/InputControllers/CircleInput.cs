@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CircleInput
+{
+    public Vector2 Direction;
+    public float Input;
+}

@@ -1,0 +1,6 @@
+public enum ShakeType
+{
+    None,
+    Soft,
+    Strong
+}
