@@ -94,21 +94,18 @@ namespace UnityEngine
             StepCoroutines(false);
             foreach (var inv in invokes.Where(i => i.due <= Time.time + 1e-5f).ToArray())
             {
-                invokes.Remove(inv);
-                if (!inv.owner.destroyed) Call(inv.owner, FindMethod(inv.owner.GetType(), inv.method), null);
+                if (invokes.Remove(inv) && !inv.owner.destroyed) Call(inv.owner, FindMethod(inv.owner.GetType(), inv.method), null);
             }
             Animator.RunEvents();
             Physics();
             foreach (var l in later.Where(l => l.frame <= Time.frameCount).ToArray())
             {
-                later.Remove(l);
-                Try(l.action);
+                if (later.Remove(l)) Try(l.action);
             }
             StepCoroutines(true);
             foreach (var d in toDestroy.Where(d => d.due <= Time.time + 1e-5f).ToArray())
             {
-                toDestroy.Remove(d);
-                DestroyNow(d.obj);
+                if (toDestroy.Remove(d)) DestroyNow(d.obj);
             }
         }
 
