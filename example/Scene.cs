@@ -21,7 +21,7 @@ public static class Scene
 
         // managers
         var game = new GameObject("Game");
-        game.AddComponent<DevSettings>();
+        var dev = game.AddComponent<DevSettings>();
         game.AddComponent<BalanceManager>().balanceSettings = ScriptableObject.CreateInstance<WaveBalanceSO>();
         game.AddComponent<EventsController>();
         game.AddComponent<FirebaseController>();
@@ -245,6 +245,21 @@ public static class Scene
             bookmarks.disableBookmarksBtn.Add(tab.AddComponent<Button>());
             bookmarks.disableBookmarksText.Add(Label(tab.transform, "Text", name));
         }
+
+        // the controls start at the values the game starts with
+        var mechanics = settings.GetComponentInChildren<MecanicsSettings>();
+        mechanics.creamAmountSlider.value = dev.creamAmount;
+        mechanics.maxCreamAmountSlider.value = dev.maxCreamWallAmount;
+        mechanics.creamChangeSlider.value = dev.creamChangePerFrame;
+        mechanics.swipeAddCreamTgl.isOn = dev.swipeAddCream;
+        mechanics.swipeMultSlider.value = dev.swipeMult;
+        mechanics.onlyOneKillTgl.isOn = dev.onlyOneKill;
+        mechanics.tapRangeSlider.value = dev.tapRange;
+        mechanics.dontChangeCreamTgl.isOn = dev.tapDontChangeCream;
+        mechanics.creamTapAmountSlider.value = dev.creamTapAmount;
+        var cameraSettings = settings.GetComponentInChildren<CameraSettings>();
+        cameraSettings.closestTgl.isOn = true;
+        cameraSettings.accMulti.value = cameraSettings.shakeApml.value = cameraSettings.shakeFreq.value = 1;
     }
 
     static GameObject Node(string name, Transform parent = null, bool active = true)
