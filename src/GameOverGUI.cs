@@ -31,8 +31,9 @@ public class GameOverGUI : MonoBehaviour {
 		if (points > PlayerPrefs.GetInt(PointsController.PP_OfflineBestScore, 0)) {
 			PlayerPrefs.SetInt(PointsController.PP_OfflineBestScore, points);
 		}
-		if (maxWave > PlayerPrefs.GetInt(PointsController.PP_BestWave, 0)) {
-			PlayerPrefs.SetInt(PointsController.PP_BestWave, maxWave);
+		// kept as the wave's index, which PointsController compares with the index of each new wave
+		if (maxWave - 1 > PlayerPrefs.GetInt(PointsController.PP_BestWave, 0)) {
+			PlayerPrefs.SetInt(PointsController.PP_BestWave, maxWave - 1);
 		}
 		// 3 is PointsController's default: smaller combos are no record
 		if (GetBestCombo() > PlayerPrefs.GetInt(PointsController.PP_BestCombo, 3)) {

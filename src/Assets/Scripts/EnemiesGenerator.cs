@@ -195,9 +195,9 @@ public class EnemiesGenerator : MonoBehaviour {
 					Random.Range (minRightAngle, maxRightAngle) :
 					Random.Range (minLeftAngle, maxLeftAngle);
 
-				if (!_previousWavesAngles[0].ValueInRange (randomAngle) &&
-					!_previousWavesAngles[0].ValueInRange (randomAngle - _spawnAreaAngle / 2f) &&
-					!_previousWavesAngles[0].ValueInRange (randomAngle + _spawnAreaAngle / 2f)) {
+				if (!_previousWavesAngles[(_wavesGenerated + 1) % 2].ValueInRange (randomAngle) &&
+					!_previousWavesAngles[(_wavesGenerated + 1) % 2].ValueInRange (randomAngle - _spawnAreaAngle / 2f) &&
+					!_previousWavesAngles[(_wavesGenerated + 1) % 2].ValueInRange (randomAngle + _spawnAreaAngle / 2f)) {
 					break;
 				}
 

@@ -44,6 +44,7 @@ public class Ant : Enemy
     {
         IsLeader = false;
         AntToFollow = null;
+        GroupQuantity = 0;
 
     }
 
