@@ -65,28 +65,19 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; color = source.color; }
+        public Material(Material source) : this(source.name) { }
 
-        public void SetColor(string property, Color value)
-        {
-            colors[property] = value;
-            if (property == "_Color") color = value;
-        }
-
-        public Color GetColor(string property) => colors.TryGetValue(property, out var c) ? c : color;
+        public void SetColor(string property, Color value) => colors[property] = value;
     }
 
     public class Sprite : Object { }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
         Material[] shared = { new Material("Default") };
         bool instanced;
 
@@ -102,7 +93,6 @@ namespace UnityEngine
         }
 
         public Material material { get => materials[0]; set => materials = new[] { value }; }
-        public Material sharedMaterial { get => shared[0]; set { shared = new[] { value }; instanced = false; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -127,7 +117,6 @@ namespace UnityEngine
 
         public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
         public void SetPositions(Vector3[] values) => Array.Copy(values, positions, Math.Min(values.Length, positions.Length));
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class AudioClip : Object { }
@@ -146,16 +135,11 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c) => oneShots.Add(c);
     }
 
-    public class Light : Behaviour
-    {
-        public float intensity = 1;
-        public Color color = Color.white;
-    }
+    public class Light : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
     /// <summary>
@@ -169,21 +153,15 @@ namespace UnityEngine
         List<(string trigger, string method, float delay)> events = new List<(string, string, float)>();
         static readonly List<(Animator animator, string method, float due)> pending = new List<(Animator, string, float)>();
 
-        /// <summary>Host side: the triggers set so far, in order.</summary>
-        [NonSerialized] public readonly List<string> triggers = new List<string>();
-
         public void AddEvent(string trigger, string method, float delay) => events = events.Append((trigger, method, delay)).ToList();
 
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
             foreach (var e in events.Where(e => e.trigger == name)) pending.Add((this, e.method, Time.time + e.delay));
         }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
 
         internal static void ClearEvents() => pending.Clear();

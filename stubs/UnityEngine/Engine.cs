@@ -281,7 +281,7 @@ namespace UnityEngine
 
         // ---- instantiate ----
 
-        internal static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation) where T : Object
+        internal static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (!(original is GameObject) && !(original is Component))
                 return (T)CloneFields(original, new Dictionary<Object, Object>());
@@ -292,9 +292,7 @@ namespace UnityEngine
             var clone = CloneTree(sourceGo.transform, map);
             foreach (var pair in map) CopyFields(pair.Key, pair.Value, map);
             clone.name = sourceGo.name + "(Clone)";
-            clone.transform.SetParent(parent, worldPositionStays);
-            if (position.HasValue) clone.transform.position = position.Value;
-            if (rotation.HasValue) clone.transform.rotation = rotation.Value;
+            clone.transform.SetParent(parent, false);
             loading = wasLoading;
             Refresh(clone);
             return (T)map[original];
@@ -303,7 +301,7 @@ namespace UnityEngine
         static GameObject CloneTree(Transform source, Dictionary<Object, Object> map)
         {
             var src = source.gameObject;
-            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, activeFlag = src.activeFlag };
+            var go = new GameObject(src.name) { tag = src.tag, activeFlag = src.activeFlag };
             map[src] = go;
             if (source is RectTransform) go.AddComponent<RectTransform>();
             map[source] = go.transform;
@@ -367,14 +365,14 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, methodName = name };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
@@ -478,7 +476,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float until;
@@ -518,10 +515,4 @@ namespace UnityEngine
         public override bool keepWaiting => predicate();
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
 }
