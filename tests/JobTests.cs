@@ -155,6 +155,7 @@ public class JobTests
         KillBee(game);
         Assert.Equal(1, Lives);
         Assert.Equal(0, Points);
+        Assert.Same(SoundManager.instance.bee_clip, SoundManager.instance.sfxAS.oneShots.Last());
         Assert.Contains("hearts: lost-heart lost-heart heart", game.Screen());
         Assert.Equal(GameState.InLevel, Gameplay.gameState);
 

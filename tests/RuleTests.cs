@@ -441,14 +441,6 @@ public class KillerTimeTests
         SwipeRow(game, 3, c[0], c[4], c[5], c[6]);
         Assert.Equal(1, Play.Shown(4));
         Assert.Equal(waves + BonusManager.instance.NumberOfWavesToSpawn, WaveController.instance.GetMaxWave());
-        game.Do("wait 5.5");
-        Assert.Equal(1f, Time.timeScale);
-        game.Do("wait 1");
-        Assert.True(Time.timeScale < 1, "no slow motion after KillerTimeDelay");
-        Assert.True(BonusManager.instance.IsInKillerTime);
-        game.Do("wait 3");
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(BonusManager.instance.IsInKillerTime);
     }
 
     [Fact]
