@@ -51,7 +51,9 @@ public sealed class Game : IDisposable
 
     public void Dispose()
     {
+        var thrown = Engine.Exceptions.ToList();
         Engine.Reset();
         if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
+        Assert.Empty(thrown); // a script that threw, as Unity's console would show
     }
 }
