@@ -106,8 +106,15 @@ public static class Scene
         generator.CentipideEnemyPrefab = centipede;
         generator.SpiderEnemyPrefab = Spider("Spider", 20, 30, tapParticle, splashParticle);
         generator.Spider2EnemyPrefab = Spider("Spider2", 30, 40, tapParticle, splashParticle);
-        generator.BeeEnemyPrefab = Flyer<Bee>("Bee", 20, tapParticle, splashParticle);
-        generator.FireflyEnemyPrefab = Flyer<Firefly>("Firefly", 15, tapParticle, splashParticle);
+        // bees and fireflies fly across and are not the eye's enemies
+        var bee = Bug<Bee>("Bee", "Bee", 0, 20, tapParticle, splashParticle);
+        bee.Amplitude = 0.5f;
+        bee.Frequency = 3;
+        generator.BeeEnemyPrefab = bee;
+        var firefly = Bug<Firefly>("Firefly", "Firefly", 0, 15, tapParticle, splashParticle);
+        firefly.Amplitude = 0.5f;
+        firefly.Frequency = 3;
+        generator.FireflyEnemyPrefab = firefly;
         waves.startWaves = new List<Wave>
         {
             Wave(Stage(EnemyType.Ant, 3, 0)),
@@ -195,8 +202,10 @@ public static class Scene
         gameOver.animator.AddEvent("ShowSummary", "SetBest", 1f);
         gameOver.gameOverPanel = Panel("Panel", gameOverGo.transform, false);
         Label(gameOver.gameOverPanel.transform, "Title", "GAME OVER");
-        foreach (var field in new[] { "pointsText", "waveText", "bestComboText", "bestScoreText" })
-            typeof(GameOverGUI).GetField(field).SetValue(gameOver, Label(gameOver.gameOverPanel.transform, field));
+        gameOver.pointsText = Label(gameOver.gameOverPanel.transform, "pointsText");
+        gameOver.waveText = Label(gameOver.gameOverPanel.transform, "waveText");
+        gameOver.bestComboText = Label(gameOver.gameOverPanel.transform, "bestComboText");
+        gameOver.bestScoreText = Label(gameOver.gameOverPanel.transform, "bestScoreText");
 
         var rewardedGo = UI("RewardedAd", null, false);
         var rewarded = rewardedGo.AddComponent<RewardedAdGUI>();
@@ -365,15 +374,6 @@ public static class Scene
         spider.SpiderStepAngle = new RangeFloat(-40, 40);
         spider.WaitTime = new RangeFloat(0.2f, 1f);
         return spider;
-    }
-
-    // bees and fireflies fly across and are not the eye's enemies
-    static T Flyer<T>(string name, float velocity, PooledObject tap, PooledObject splash) where T : Enemy
-    {
-        var flyer = Bug<T>(name, name, 0, velocity, tap, splash);
-        typeof(T).GetField("Amplitude").SetValue(flyer, 0.5f);
-        typeof(T).GetField("Frequency").SetValue(flyer, 3f);
-        return flyer;
     }
 
     static Wave Wave(params Stage[] stages) => new Wave { stageEnemies = new List<Stage>(stages) };
