@@ -38,9 +38,10 @@ public class Session
             case "set": Set(w[1], w[2]); break;
             case "alert": if (!Alert.Press(string.Join(" ", w.Skip(1)))) output.WriteLine("no open dialog has that button"); Engine.Frame(); break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1], true)); Engine.Frame(); break;
+            case "tilt": Input.acceleration = new Vector3(F(1), F(2), F(3)); Engine.Frame(); break;
             case "screen": output.Write(Screen()); break;
             case "quit": Engine.Quit(); output.WriteLine("quit"); return false;
-            default: output.WriteLine("lines: wait S | tap X Y | swipe X1 Y1 X2 Y2 [X Y ...] | click PATH METHOD [ARG] | set PATH VALUE | alert LABEL | key K | screen | quit"); break;
+            default: output.WriteLine("lines: wait S | tap X Y | swipe X1 Y1 X2 Y2 [X Y ...] | click PATH METHOD [ARG] | set PATH VALUE | alert LABEL | key K | tilt X Y Z | screen | quit"); break;
         }
         return true;
     }
@@ -110,7 +111,7 @@ public class Session
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-    /// <summary>What the screen shows: panels and texts, GUI labels, lives, dialogs, and what can be touched.</summary>
+    /// <summary>What the screen shows: panels and texts, lives, the eye, the gauges, GUI labels, dialogs, and what can be touched.</summary>
     public static string Screen()
     {
         var sb = new StringBuilder();
@@ -125,6 +126,17 @@ public class Session
             sb.AppendLine("  message: " + Messages[Math.Min(message.GetInteger("MessageType"), Messages.Length - 1)] + (message.GetComponentInChildren<Text>()?.text is string s && s != "" ? " " + s : ""));
         var hearts = GameUI.instance.lifePanel.Cast<Transform>().Where(h => h.gameObject.activeInHierarchy).Select(h => h.GetComponent<Image>().sprite.name);
         sb.AppendLine("hearts: " + string.Join(" ", hearts));
+        var looks = EyeVisuals.instance;
+        var towards = ((Vector2)(UnityEngine.Object.FindObjectOfType<EyeLookAt>().transform.rotation * Vector3.forward)).normalized;
+        var tilt = UnityEngine.Object.FindObjectOfType<AccJoystick>().accVisualizer.position;
+        sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "eye: towards ({0:F2}, {1:F2}), tilt ({2:F2}, {3:F2}), lid {4}, veins {5}, wearing {6} / {7} / {8}",
+            towards.x, towards.y, tilt.x, tilt.y,
+            ((SkinnedMeshRenderer)looks.skinRenderer).GetBlendShapeWeight(0) > 50 ? "closed" : "open",
+            EyeVeins.instance.GetComponent<Animator>().LastTrigger == "veins_show" ? "shown" : "hidden",
+            looks.irisRenderer.material.name, looks.skinRenderer.material.name, WeaponVisuals.instance.weaponMainImage.sprite.name));
+        var ui = GameUI.instance;
+        if (Visible(ui.transform)) sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "gauges: cream {0:F0}%, kill drop {1}", ui.WallCurrent.fillAmount * 100,
+            ui.killDropsAnimator.GetBool("Ready") ? "ready" : (ui.killDropsLoadingImage.fillAmount * 100).ToString("F0", CultureInfo.InvariantCulture) + "%"));
         foreach (var label in Engine.DrawGUI()) sb.AppendLine("label: " + label);
         foreach (var title in Alert.OpenTitles) sb.AppendLine("dialog: " + title);
         foreach (var col in Engine.Objects.Select(o => o.GetComponent<CircleCollider2D>()).Where(c => c != null && c.enabled && (c.GetComponent<Enemy>() != null || c.GetComponent<MenuSpider>() != null)))

@@ -440,4 +440,39 @@ public class JobTests
         game.Do("wait 0.3");
         Assert.InRange(skin.GetBlendShapeWeight(0), 0f, 1f);
     }
+
+    static string Line(Game game, string start) => game.Screen().Split('\n').Single(l => l.StartsWith(start));
+
+    [Fact]
+    public void TheScreenShowsTheEyeWithItsLooksTiltLidAndVeinsAndTheGauges()
+    {
+        using var game = new Game();
+        game.Do("alert Yes");
+        Gameplay.playerStatus.numberOfCoins = 200;
+        game.Do("click MainMenu OpenShop", "wait 0.3", "click Shop/Panels/0/0/2 UseOrBuy", "click Shop ConfirmBuy", "click MainMenu CloseShop");
+        Assert.DoesNotContain("gauges:", game.Screen());
+        game.StartRound();
+        game.Do("wait 1");
+        var eye = Line(game, "eye:");
+        Assert.EndsWith("tilt (0.00, 0.00), lid open, veins hidden, wearing Cyborg eye iris / Plain skin / Cream", eye.TrimEnd());
+        var towards = eye.Split('(', ')')[1].Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        Assert.True(Vector2.Dot(new Vector2(towards[0], towards[1]), Pos(Game.Bugs<Ant>()[0]).normalized) > 0.9f, eye);
+        Assert.StartsWith("gauges: cream 100%, kill drop 0%", Line(game, "gauges:"));
+
+        game.Do("key M", "wait 0.12");
+        Assert.Contains("lid closed", Line(game, "eye:"));
+        game.Do("wait 0.3", "tilt 0.5 0.4 -0.9");
+        Assert.Contains("tilt (2.00, 2.00), lid open, veins hidden", Line(game, "eye:"));
+        KillBee(game);
+        Assert.Contains("veins shown", Line(game, "eye:"));
+
+        game.Swipe(AwayFromBugs(1.5f), AwayFromBugs(3.5f));
+        Assert.DoesNotContain("cream 100%", Line(game, "gauges:"));
+        game.Do("wait 3");
+        Assert.Contains("cream 100%", Line(game, "gauges:"));
+
+        game.Spawn<Spider>(EnemyType.Spider2, AwayFromBugs(3), 4);
+        foreach (var spider in Game.Bugs<Spider>()) game.Tap(Pos(spider));
+        Assert.Contains("kill drop ready", Line(game, "gauges:"));
+    }
 }

@@ -155,14 +155,19 @@ namespace UnityEngine
 
         public void AddEvent(string trigger, string method, float delay) => events = events.Append((trigger, method, delay)).ToList();
 
+        /// <summary>Host side: the trigger that was set last.</summary>
+        public string LastTrigger { get; private set; }
+
         public void SetTrigger(string name)
         {
+            LastTrigger = name;
             foreach (var e in events.Where(e => e.trigger == name)) pending.Add((this, e.method, Time.time + e.delay));
         }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
 
         internal static void ClearEvents() => pending.Clear();
 
