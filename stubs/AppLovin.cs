@@ -48,12 +48,7 @@ public static class AppLovin
 
     public static void ShowRewardedInterstitial()
     {
-        if (!rewardedLoaded)
-        {
-            Answer("DISPLAYFAILED", 1);
-            Answer("HIDDENREWARDED", 1);
-            return;
-        }
+        if (!rewardedLoaded) { Answer("DISPLAYFAILED", 1); return; }
         rewardedLoaded = false;
         Debug.Log("[Test ad] rewarded video");
         Answer("DISPLAYEDREWARDED", 1);

@@ -166,6 +166,21 @@ public class JobTests
     }
 
     [Fact]
+    public void AWinShowsItsMessageThenTheGameOver()
+    {
+        using var game = new Game();
+        game.StartRound();
+        Gameplay.YouWin();
+        game.Do("wait 1");
+        Assert.Contains("GameUI/waveText: YOU WIN", game.Screen());
+        game.Do("wait 1.9");
+        Assert.Equal(GameState.InLevel, Gameplay.gameState);
+        game.Do("wait 0.2");
+        Assert.Equal(GameState.GameOver, Gameplay.gameState);
+        Assert.Contains("GameOver/Panel/Title: GAME OVER", game.Screen());
+    }
+
+    [Fact]
     public void AKillDropEarnedByPointsKillsTheBugsOnScreenForTheShockwaveScore()
     {
         using var game = new Game();
@@ -275,6 +290,29 @@ public class JobTests
         game.Do("wait 1");
         Assert.True(WaveController.instance.GetMaxWave() > waves);
         Assert.NotEmpty(Game.Bugs<Enemy>());
+    }
+
+    [Fact]
+    public void ARewardedAdAnswersYesOnlyWhenItsOwnRewardIsApproved()
+    {
+        using var game = new Game();
+        game.Do("alert Yes");
+        var ads = AppLovinController.instance;
+        var answers = new System.Collections.Generic.List<bool>();
+        ads.ShowRewardedVideo(answers.Add); // the test ad, played to its end
+        game.Do("wait 2");
+        Assert.Equal(new[] { true }, answers);
+
+        // the SDK's answers for an ad closed at once, and for one that could not be shown
+        foreach (var sdkEvent in new[] { "HIDDENREWARDED", "DISPLAYFAILED" })
+        {
+            answers.Clear();
+            ads.ShowRewardedVideo(answers.Add);
+            ads.gameObject.SendMessage("onAppLovinEventReceived", sdkEvent);
+            game.Do("wait 0.6");
+            Assert.Equal(new[] { false }, answers);
+            game.Do("wait 1"); // the test ad's own events are over
+        }
     }
 
     [Fact]

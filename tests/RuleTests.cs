@@ -241,6 +241,32 @@ public class GroupTests
         Assert.Same(first[0], single[0]);
         Assert.Single(single);
     }
+
+    [Fact]
+    public void StageAtASpawnPointMakesItsQuantityAsOneGroup()
+    {
+        using var game = new Game();
+        game.Spawn<Ant>(EnemyType.Ant, new Vector2(6, 0), 3);
+        var ants = Game.Bugs<Ant>().Where(a => a.gameObject.activeInHierarchy).ToArray();
+        Assert.Equal(3, ants.Length);
+        Assert.Single(ants.Select(a => a.GroupId).Distinct());
+    }
+
+    [Fact]
+    public void PooledSpiderWaitsItsAwakeTimeAgainBeforeItMoves()
+    {
+        using var game = new Game();
+        Play.Round(game);
+        var spider = game.Spawn<Spider>(EnemyType.Spider, new Vector2(5, 0));
+        game.Do("wait 2");
+        spider.ReturnToPool();
+        game.Do("wait 0.1");
+        Assert.Same(spider, game.Spawn<Spider>(EnemyType.Spider, new Vector2(-5, 0)));
+        var (at, facing) = (spider.transform.position, spider.transform.rotation);
+        game.Do("wait 0.3"); // 0.45 s since the spawn, under the shortest awake time
+        Assert.Equal(at, spider.transform.position);
+        Assert.Equal(facing, spider.transform.rotation);
+    }
 }
 
 public class TrailTests
@@ -487,6 +513,12 @@ public class ClampTests
         Assert.All(scales, s => Assert.InRange(s, spot.spotlightMinimumScale, spot.spotlightMaximumScale));
         Assert.Equal(spot.spotlightMaximumScale, scales.Max(), 3);
         Assert.Equal(spot.spotlightMinimumScale, scales.Last(), 3);
+
+        // an animation to a proportion of the limits ends there, and the shrinking goes on from it
+        spot.scaleDownInFrame = -0.001f;
+        spot.AnimateSpotlight(0.5f);
+        float middle = (spot.spotlightMinimumScale + spot.spotlightMaximumScale) / 2;
+        Assert.InRange(Samples(() => spot.transform.localScale.x, spot.scaleAnimTime + 0.5f).Last(), middle - 0.1f, middle);
     }
 
     [Fact]

@@ -241,7 +241,8 @@ public class MainMenuController : MonoBehaviour {
 		}
 
 		panel.alpha = startA;
-		panel.gameObject.SetActive (on);
+		if (on)
+			panel.gameObject.SetActive (true);
 
 		while (timer < animTime) {
 			timer += Time.deltaTime;

@@ -94,7 +94,11 @@ namespace UnityEngine
             StepCoroutines(false);
             foreach (var inv in invokes.Where(i => i.due <= Time.time + 1e-5f).ToArray())
             {
-                if (invokes.Remove(inv) && !inv.owner.destroyed) Call(inv.owner, FindMethod(inv.owner.GetType(), inv.method), null);
+                if (!invokes.Remove(inv) || inv.owner.destroyed) continue;
+                // as Unity, Invoke calls only a method without parameters
+                var m = FindMethod(inv.owner.GetType(), inv.method);
+                if (m == null || m.GetParameters().Length > 0) Debug.LogError("Invoke: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called");
+                else Call(inv.owner, m, null);
             }
             Animator.RunEvents();
             Physics();

@@ -43,12 +43,12 @@ public class AdMobController : MonoBehaviour
         else if (instance != this)
         {
             Destroy(this);
+            return;
         }
 
         if (PlayerPrefs.GetInt(PP_HasEUConcestAnswer, 0) == 0)
         {
             ShowEUConcestDialog();
-            PlayerPrefs.SetInt(PP_HasEUConcestAnswer, 1);
         }
         else
             HasUserConcest = PlayerPrefs.GetInt(PP_EUConcestAnswer, 0) == 1;
@@ -150,6 +150,8 @@ public class AdMobController : MonoBehaviour
     private void EUConcestOk()
     {
         Time.timeScale = 1f;
+        HasUserConcest = true;
+        PlayerPrefs.SetInt(PP_HasEUConcestAnswer, 1);
         PlayerPrefs.SetInt(PP_EUConcestAnswer, 1);
     }
 
@@ -163,6 +165,7 @@ public class AdMobController : MonoBehaviour
     private void EUConcestNope()
     {
         Time.timeScale = 1f;
+        PlayerPrefs.SetInt(PP_HasEUConcestAnswer, 1);
         PlayerPrefs.SetInt(PP_EUConcestAnswer, 0);
     }
 

@@ -233,8 +233,7 @@ public class EnemiesGenerator : MonoBehaviour {
 
 			Vector2 realSpawnPoint = new Vector2 (x, y);
 
-			CreateEnemy (wave.enemyType, realSpawnPoint, wave.quantity);
-			generated++;
+			generated += CreateEnemy (wave.enemyType, realSpawnPoint, wave.quantity - generated);
 			yield return new WaitForSeconds (.1f);
 		}
 	}

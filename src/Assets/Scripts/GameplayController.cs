@@ -72,7 +72,7 @@ public class GameplayController : MonoBehaviour {
 		CameraController.instance.ScalingIsRunning = false;
 
 		StartCoroutine (GameUI.instance.WinAnim ());
-		Invoke ("LevelLost", 3f);
+		this.Invoke (() => LevelLost (default (GameOverType)), 3f);
 	}
 
 	public void Pause () {
@@ -94,9 +94,11 @@ public class GameplayController : MonoBehaviour {
 		var binaryFilePath = Path.Combine (Application.persistentDataPath, gameDataBinaryFileName);
 
 		if (File.Exists (binaryFilePath)) {
-			BinaryReader reader = new BinaryReader (File.OpenRead (binaryFilePath));
-			string data = reader.ReadString ();
-			reader.Close ();
+			string data;
+			using (BinaryReader reader = new BinaryReader (File.OpenRead (binaryFilePath))) {
+				data = reader.ReadString ();
+				reader.Close ();
+			}
 
 			byte[] dataBytes = System.Convert.FromBase64String (data);
 			string decodedJson = Encoding.UTF8.GetString (dataBytes);

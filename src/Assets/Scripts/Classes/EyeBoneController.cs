@@ -40,7 +40,7 @@ public class EyeBoneController : MonoBehaviour {
             yield return null;
         }
 
-        smr.SetBlendShapeWeight(0, 1f);
+        smr.SetBlendShapeWeight(0, 0f);
 
         isAnimating = false;
     }

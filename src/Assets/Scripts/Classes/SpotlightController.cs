@@ -84,6 +84,7 @@ public class SpotlightController : MonoBehaviour {
 
 
     public void AnimateSpotlight(float proportion) {
+        spotlightOnOff = false;
         StartCoroutine(ScaleSpotLight(proportion, scaleAnimTime));
     }
 
@@ -117,6 +118,8 @@ public class SpotlightController : MonoBehaviour {
         }
 
         transform.localScale = new Vector3(maxScale, maxScale, 1f);
+        this.tmpScale = maxScale;
+        spotlightOnOff = true;
     }
 
     public void RefreshSpotlightSettings() {

@@ -37,9 +37,10 @@ public class Centipide : Ant
         if (AntToFollow == null || !AntToFollow.gameObject.activeInHierarchy)
         {
             Radius -= RadiusDecrease;
-            Vector3 direction = MathHelper.DirectionTo(transform.position, MoveInCircle(Vector3.zero, Radius, _circualMoveClockwise));
+            Vector3 circlePoint = MoveInCircle(Vector3.zero, Radius, _circualMoveClockwise);
+            Vector3 direction = MathHelper.DirectionTo(transform.position, circlePoint);
             transform.position += direction * Velocity * VelocityNormalizeRate * Time.deltaTime;
-            transform.rotation = MathHelper.LookAt2D(transform.position, MoveInCircle(Vector3.zero, Radius, _circualMoveClockwise));
+            transform.rotation = MathHelper.LookAt2D(transform.position, circlePoint);
             AntToFollow = null;
         }
         else

@@ -36,6 +36,7 @@ public class Spider : Enemy
     {
         _animator.SetBool("walk", false);
         _hasStepTarget = false;
+        _canMove = false;
     }
 
     protected override void OnUpdate()

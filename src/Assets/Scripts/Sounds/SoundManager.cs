@@ -136,7 +136,11 @@ public class SoundManager : MonoBehaviour
 
     private IEnumerator SongChanger(AudioClip newSong)
     {
-        if (!musicIsOn) yield break;
+        if (!musicIsOn)
+        {
+            musicAS.clip = newSong;
+            yield break;
+        }
         float timer = 0f;
         while (timer < changeSongTimer)
         {

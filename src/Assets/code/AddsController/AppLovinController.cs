@@ -96,6 +96,7 @@ public class AppLovinController : MonoBehaviour
     private IEnumerator RewardedVideoCoroutine(Action<bool> callback)
     {
         _waitingForRewardedVideo = true;
+        _rewardedVideoAnswer = false;
         yield return _waitForRewardedVideoToEnd;
         yield return _waitForRewardedVideoDelay;
 
@@ -158,6 +159,7 @@ public class AppLovinController : MonoBehaviour
             case "REWARDREJECTED":
             case "REWARDTIMEOUT":
             case "USERCLOSEDEARLY":
+            case "DISPLAYFAILED":
                 _rewardedVideoAnswer = false;
                 _waitingForRewardedVideo = false;
                 break;
@@ -166,7 +168,6 @@ public class AppLovinController : MonoBehaviour
             case "OPENEDFULLSCREEN":
             case "CLOSEDFULLSCREEN":
             case "LEFTAPPLICATION":
-            case "DISPLAYFAILED":
                 break;
         }
     }

@@ -84,10 +84,13 @@ public class GPGSController : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("coins100", 0) == 0)
         {
-            PlayGamesPlatform.Instance.UnlockAchievement("YOUR_ACHIEVEMENT_ID", null);
+            PlayGamesPlatform.Instance.UnlockAchievement("YOUR_ACHIEVEMENT_ID", success =>
+            {
+                if (success)
+                    PlayerPrefs.SetInt("coins100", 1);
+            });
 
             PlayGamesPlatform.Instance.RevealAchievement("YOUR_ACHIEVEMENT_ID", null);
-            PlayerPrefs.SetInt("coins100", 1);
         }
     }
     #endregion

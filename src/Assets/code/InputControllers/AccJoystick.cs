@@ -26,6 +26,7 @@ public class AccJoystick : MonoBehaviour
     void Start()
     {
         startAccRotation = Input.acceleration;
+        currentAccRotation = startAccRotation;
         ci = new CircleInput(); 
     }
 

@@ -59,7 +59,7 @@ public class BonusManager : MonoBehaviour
                 _killerTimeLastKilledId = 0;
             }
         }
-        else
+        else if (centipide.GroupId == _killerTimeGroupId)
         {
             if (centipide.GroupOrdinal < _killerTimeLastKilledId + 5)
             {

@@ -137,7 +137,7 @@ public class MenuSpider : MonoBehaviour
 
     void OnMouseOver()
     {
-        if (_isSwiping && !_spiderKilled)
+        if (_isSwiping && !_spiderKilled && !MainMenuController.instance.menuBlocked)
         {
             OnMouseDown();
             SpawnSplashParticle((_swipePosition1 - _swipePosition2).normalized);
