@@ -18,7 +18,7 @@ public class EyeMovement : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Start () {
-        Messenger.AddListener("a", StartGame);
+        Messenger.AddListener("StartGame", StartGame);
 		DevSettings.instance.cameraControl = CameraControl.ClosestBug;
 		ci = new CircleInput();
 	}

@@ -52,7 +52,7 @@ public class MainMenuController : MonoBehaviour {
 	void Start () {
 		AppLovinController.instance.ShowBanner ();
 
-		Messenger.AddListener ("d", LostGame);
+		Messenger.AddListener ("LevelLost", LostGame);
 	}
 
 	// Update is called once per frame

@@ -47,7 +47,7 @@ public class GameplayController : MonoBehaviour {
 	public void StartGame () {
 		gameState = GameState.InLevel;
 
-		Messenger.Broadcast ("a");
+		Messenger.Broadcast ("StartGame");
 
 		CameraController.instance.ScalingIsRunning = true;
 		GameUI.instance.WavesAreRunning = true;
@@ -60,7 +60,7 @@ public class GameplayController : MonoBehaviour {
 
 		EnemiesGenerator.instance.ActivationBugContainer (false);
 		WaveController.instance.StopWaves ();
-		Messenger.Broadcast ("d");
+		Messenger.Broadcast ("LevelLost");
 
 		CameraController.instance.ScalingIsRunning = false;
 		GameUI.instance.WavesAreRunning = false;

@@ -48,7 +48,7 @@ public class WaveController : MonoBehaviour {
 
         if (!manualWaves)
         {
-            Messenger.AddListener("a", StartGame);
+            Messenger.AddListener("StartGame", StartGame);
         }
 
         ResetSettings();
@@ -117,7 +117,7 @@ public class WaveController : MonoBehaviour {
 
         SoundManager.instance.PlayOnWaveRandomSfx();
         
-        Messenger.Broadcast("c", _currentWaveNumber);
+        Messenger.Broadcast("WaveStart", _currentWaveNumber);
     }
 
     private Wave GenerateNextWaveTemplate()

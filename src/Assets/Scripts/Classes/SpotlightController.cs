@@ -40,7 +40,7 @@ public class SpotlightController : MonoBehaviour {
             Destroy(gameObject);
         }
 
-        Messenger.AddListener("a", OnStartGame);
+        Messenger.AddListener("StartGame", OnStartGame);
         spotlightMenuScale = transform.localScale.x;
 	}
 

@@ -32,7 +32,7 @@ public class CameraController : MonoBehaviour
         {
             Destroy(gameObject);
         }
-        Messenger.AddListener("a", StartGame);
+        Messenger.AddListener("StartGame", StartGame);
         ResetSettings();
     }
 

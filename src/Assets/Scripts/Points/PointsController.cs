@@ -69,9 +69,9 @@ public class PointsController : MonoBehaviour
         _pointsPanelWidth = PointsComboPanel.rect.xMax;
         _pointsPanelHeight = PointsComboPanel.rect.yMax;
 
-        Messenger.AddListener("e", OnKillDropUsed);
-        Messenger.AddListener("a", OnGameStart);
-        Messenger.AddListener<int>("c", OnWaveStart);
+        Messenger.AddListener("KillDropUsed", OnKillDropUsed);
+        Messenger.AddListener("StartGame", OnGameStart);
+        Messenger.AddListener<int>("WaveStart", OnWaveStart);
     }
 
     private bool _bestScoreShown = false;

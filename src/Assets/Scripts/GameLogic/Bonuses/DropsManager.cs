@@ -49,7 +49,7 @@ public class DropsManager : MonoBehaviour
 
         killDropAvailable = false;
         points = 0;
-        Messenger.Broadcast("e");
+        Messenger.Broadcast("KillDropUsed");
 
         foreach (Transform bug in EnemiesGenerator.instance.bugContainer)
         {
