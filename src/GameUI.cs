@@ -46,7 +46,7 @@ public class GameUI : MonoBehaviour {
     public int numberOfWaves = 5;
 
     float currentAvailableWaves = 5;
-    public float addEWavePowerveryFrame = 0.01f;
+    public float addWavePowerEveryFrame = 0.01f;
     bool nextWaveWasUsed = true;
 
     void Awake() {
@@ -103,7 +103,7 @@ public class GameUI : MonoBehaviour {
 
 	void FixedUpdate() {
 		if (WavesAreRunning) {
-            currentAvailableWaves += addEWavePowerveryFrame;
+            currentAvailableWaves += addWavePowerEveryFrame;
 
             if (currentAvailableWaves > numberOfWaves) {
                 currentAvailableWaves = numberOfWaves;

@@ -129,8 +129,8 @@ public class GameplayController : MonoBehaviour {
 		var json = JsonUtility.ToJson (playerStatus);
 
 		if (!File.Exists (filePath)) {
-			FileStream f2 = File.Create (filePath);
-			f2.Close ();
+			FileStream file = File.Create (filePath);
+			file.Close ();
 		}
 		using (BinaryWriter writer = new BinaryWriter (File.Open (filePath, FileMode.Create))) {
 			var dataBytes = Encoding.UTF8.GetBytes (json);

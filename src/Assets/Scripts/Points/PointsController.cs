@@ -93,9 +93,9 @@ public class PointsController : MonoBehaviour
         _bestWave = PlayerPrefs.GetInt(PP_BestWave, 0);
         _bestCombo = PlayerPrefs.GetInt(PP_BestCombo, 3);
 
-        var sconFinishedPreviously = _bestScore > 0;
+        var gameFinishedPreviously = _bestScore > 0;
 
-        if (!sconFinishedPreviously)
+        if (!gameFinishedPreviously)
         {
             _bestScoreShown = true;
             _bestWaveShown = true;

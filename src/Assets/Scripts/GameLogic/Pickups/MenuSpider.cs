@@ -122,8 +122,8 @@ public class MenuSpider : MonoBehaviour
 
     private void KillSpiderAndStartGame()
     {
-        var continueAdditional = PlayerPrefs.GetInt("GO_OfflineBestScore", 0);
-        var showContinueAdditional = continueAdditional > 0 ? true : false;
+        var bestScore = PlayerPrefs.GetInt("GO_OfflineBestScore", 0);
+        var showContinueAdditional = bestScore > 0 ? true : false;
         if (AppLovinController.instance.IsRewardedAdAvailable() && showContinueAdditional)
         {
             MainMenuController.instance.ShowRewardedAdPanel(RewardedAdType.StartWithBonus);
