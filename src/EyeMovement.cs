@@ -106,9 +106,7 @@ public class EyeMovement : MonoBehaviour {
 
 
 	private void EyeRotationUpdate(CircleInput input) {
-		Vector3 target = Vector3.zero;
-
-		target = EyeLookAtPoint.instance.transform.position + new Vector3(input.Direction.x, input.Direction.y, 0) * 50;
+		Vector3 target = EyeLookAtPoint.instance.transform.position + new Vector3(input.Direction.x, input.Direction.y, 0) * 50;
 		EyeLookAtPoint.instance.AnimateToPosition(target, true);
 	}
 }

@@ -68,7 +68,7 @@ public class GameUI : MonoBehaviour {
 		lifePanel.DestroyAllChildren();
 		/* SET LIFES */
 		for(int i = 0; i < GameplayController.instance.NUMBER_OF_LIFES; i++) {
-			GameObject go = Instantiate(lifeImagePrefab, lifePanel) as GameObject;
+			GameObject go = Instantiate(lifeImagePrefab, lifePanel);
 			Image img = go.GetComponent<Image>();
 			img.sprite = lifeGraphics[i];
 		}
@@ -86,7 +86,7 @@ public class GameUI : MonoBehaviour {
 		lifePanel.DestroyAllChildren();
 		/* SET LIFES */
 		for (int i = 0; i < GameplayController.instance.NUMBER_OF_LIFES; i++) {
-			GameObject go = Instantiate(lifeImagePrefab, lifePanel) as GameObject;
+			GameObject go = Instantiate(lifeImagePrefab, lifePanel);
 			Image img = go.GetComponent<Image>();
 			img.sprite = lifeGraphics[i];
 		}

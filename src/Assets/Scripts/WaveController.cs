@@ -101,9 +101,9 @@ public class WaveController : MonoBehaviour {
         GameUI.instance.AnimateWaveText("Wave " + (_currentWaveNumber + 1).ToString());
         
         Wave wave;
-        if (this._currentWaveNumber < startWaves.Count)
+        if (_currentWaveNumber < startWaves.Count)
         {
-            wave = (startWaves[this._currentWaveNumber]);
+            wave = startWaves[_currentWaveNumber];
         }
         else
         {
@@ -140,8 +140,7 @@ public class WaveController : MonoBehaviour {
             stageBugCount.Add(Mathf.RoundToInt(balance.stagePercentage[i] * bugCountNormalized / 100f));    
         }
 
-        float overlapTime = 0f;
-        overlapTime = Mathf.Lerp(balance.overlapStartTime, balance.minimumOverlapStartTime,
+        float overlapTime = Mathf.Lerp(balance.overlapStartTime, balance.minimumOverlapStartTime,
             ((_currentWaveNumber % balance.numberOfWavesToResetOverlap) / balance.numberOfWavesToResetOverlap));
 
         for (int i = 0; i < balance.stagesPerWave; i++)

@@ -146,16 +146,14 @@ public class MenuSpider : MonoBehaviour
 
     private void SpawnSplashParticle(Vector2 splashDirection)
     {
-        var referencedParticle = SwipeKillParticle;
-        var pooledInstance = referencedParticle.GetPooledInstance<PooledObject>();
+        var pooledInstance = SwipeKillParticle.GetPooledInstance<PooledObject>();
         pooledInstance.transform.position = transform.position;
         pooledInstance.transform.rotation = MathHelper.LookAt2D(transform.position, transform.position + (Vector3)splashDirection + (MathHelper.PerpendicularVector2D(splashDirection, Random.Range(0, 2) == 0) * 0.3f));
     }
 
     private void SpawnTapParticle()
     {
-        var referencedParticle = TapKillParticle;
-        var pooledInstance = referencedParticle.GetPooledInstance<PooledObject>();
+        var pooledInstance = TapKillParticle.GetPooledInstance<PooledObject>();
         pooledInstance.transform.position = transform.position;
     }
 
