@@ -80,17 +80,17 @@ public class EnemiesGenerator : MonoBehaviour {
 		_wavesGenerated++;
 	}
 
-	IEnumerator GenerationCoroutine (Stage enemyType, float randomAngle) {
+	IEnumerator GenerationCoroutine (Stage stage, float randomAngle) {
 		int generated = 0;
-		if (enemyType.stageDelay != 0)
-			yield return new WaitForSeconds (enemyType.stageDelay);
+		if (stage.stageDelay != 0)
+			yield return new WaitForSeconds (stage.stageDelay);
 
-		while (generated < enemyType.quantity) {
+		while (generated < stage.quantity) {
 			float angleInSpawnArea = Random.Range (randomAngle - _spawnAreaAngle / 2f, randomAngle + _spawnAreaAngle / 2f) * Mathf.Deg2Rad;
 			float x = transform.position.x + _generationCircleRadius * Mathf.Cos (angleInSpawnArea);
 			float y = transform.position.y + _generationCircleRadius * Mathf.Sin (angleInSpawnArea);
 			;
-			generated += CreateEnemy (enemyType.enemyType, new Vector2 (x, y), enemyType.quantity - generated);
+			generated += CreateEnemy (stage.enemyType, new Vector2 (x, y), stage.quantity - generated);
 
 			yield return new WaitForEndOfFrame ();
 		}
@@ -209,20 +209,20 @@ public class EnemiesGenerator : MonoBehaviour {
 		return randomAngle;
 	}
 
-	public void GenerateEnemiesInSpawnPoint (Stage wave, Vector2 spawnPoint) {
-		StartCoroutine (GenerationCoroutineInPoint (wave, spawnPoint));
+	public void GenerateEnemiesInSpawnPoint (Stage stage, Vector2 spawnPoint) {
+		StartCoroutine (GenerationCoroutineInPoint (stage, spawnPoint));
 	}
 
-	IEnumerator GenerationCoroutineInPoint (Stage wave, Vector2 spawnPoint) {
+	IEnumerator GenerationCoroutineInPoint (Stage stage, Vector2 spawnPoint) {
 		int generated = 0;
-		if (wave.stageDelay != 0)
-			yield return new WaitForSeconds (wave.stageDelay);
+		if (stage.stageDelay != 0)
+			yield return new WaitForSeconds (stage.stageDelay);
 
 		var spawnAreaAngle = 30;
 
 		Vector3 generationAreaVector = MathHelper.PerpendicularVector2D (spawnPoint - (Vector2) (transform.position), true).normalized;
 
-		while (generated < wave.quantity) {
+		while (generated < stage.quantity) {
 			//calculate angle between the center and spawn point
 			var generationCircleRadius = Vector2.Distance (transform.position, spawnPoint);
 			var angleBetween = (MathHelper.AngleOnCircle (transform.position, spawnPoint)) * Mathf.Rad2Deg;
@@ -233,7 +233,7 @@ public class EnemiesGenerator : MonoBehaviour {
 
 			Vector2 realSpawnPoint = new Vector2 (x, y);
 
-			generated += CreateEnemy (wave.enemyType, realSpawnPoint, wave.quantity - generated);
+			generated += CreateEnemy (stage.enemyType, realSpawnPoint, stage.quantity - generated);
 			yield return new WaitForSeconds (.1f);
 		}
 	}
