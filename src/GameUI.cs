@@ -61,7 +61,7 @@ public class GameUI : MonoBehaviour {
 
     private void OnEnable() {
 		RefreshDropUI();
-		EventsController.instance.LogEvent("screen_view", "screen_Name", "game_view");
+		EventsController.instance.LogEvent("screen_view", Parameter.ScreenName, "game_view");
 	}
 
 	public void ResetSettings() {
@@ -76,7 +76,7 @@ public class GameUI : MonoBehaviour {
 		ResetKillDropGUI();
         currentAvailableWaves = numberOfWaves;
 
-		int bestScore = PlayerPrefs.GetInt("GO_OfflineBestScore", 0);
+		int bestScore = PlayerPrefs.GetInt(PointsController.PP_OfflineBestScore, 0);
 		pointsText.text = "0";
 		bestText.text = bestScore > 0 ? bestScore.ToString() : "-----";
 		waveText.text = string.Empty;

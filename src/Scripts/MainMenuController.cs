@@ -75,7 +75,7 @@ public class MainMenuController : MonoBehaviour {
 		}
 		freeKillDrop = false;
 
-		EventsController.instance.LogEvent ("level_start");
+		EventsController.instance.LogEvent (FirebaseController.Events.LevelStart);
 	}
 
 	public void LostGame () {
@@ -89,7 +89,7 @@ public class MainMenuController : MonoBehaviour {
 
 		AppLovinController.instance.ShowBanner ();
 
-		EventsController.instance.LogEvent ("level_end", "time_in_lvl", _timeInLvl);
+		EventsController.instance.LogEvent (FirebaseController.Events.LevelEnd, FirebaseController.Parameters.TimeInLevel, _timeInLvl);
 
 	}
 

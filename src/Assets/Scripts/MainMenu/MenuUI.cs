@@ -21,7 +21,7 @@ public class MenuUI : MonoBehaviour
     void OnEnable()
     {
         Instantiate(spiderMenu_prefab);
-        EventsController.instance.LogEvent("screen_view", "screen_Name", "main_menu");
+        EventsController.instance.LogEvent("screen_view", Parameter.ScreenName, "main_menu");
     }
 
     public void ChangeMusicState()

@@ -221,8 +221,8 @@ public class ShopUI : MonoBehaviour
             confirmaItemPanel.Use(false);
             EventsController.instance.LogEvent("shop_item_purchase", new Parameter[]
             {
-                new Parameter("shop_item_category", confirmItem.itemType.ToString()),
-                new Parameter("shop_item_name", confirmItem.displayName)
+                new Parameter(Parameter.ShopItemCategory, confirmItem.itemType.ToString()),
+                new Parameter(Parameter.ShopItemName, confirmItem.displayName)
             });
         }
         

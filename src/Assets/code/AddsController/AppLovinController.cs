@@ -128,13 +128,13 @@ public class AppLovinController : MonoBehaviour
             case "LOADBANNERFAILED":
                 break;
             case "DISPLAYEDINTER":
-                EventsController.instance.LogEvent("ad_impression", "ad_type", "interstitial");
+                EventsController.instance.LogEvent("ad_impression", Parameter.AdType, "interstitial");
                 break;
             case "DISPLAYEDREWARDED":
-                EventsController.instance.LogEvent("ad_impression", "ad_type", "rewarded");
+                EventsController.instance.LogEvent("ad_impression", Parameter.AdType, "rewarded");
                 break;
             case "DISPLAYEDBANNER":
-                EventsController.instance.LogEvent("ad_impression", "ad_type", "banner");
+                EventsController.instance.LogEvent("ad_impression", Parameter.AdType, "banner");
                 break;
             case "CLICKED":
                 EventsController.instance.LogEvent("ad_click");

@@ -49,7 +49,7 @@ public class GPGSController : MonoBehaviour
 
     public void HandlePostScoreToLeaderboard(bool success, int score)
     {
-        int bestScore = PlayerPrefs.GetInt("GO_OfflineBestScore", 0);
+        int bestScore = PlayerPrefs.GetInt(PointsController.PP_OfflineBestScore, 0);
 
         if (success && bestScore > score)
         {

@@ -122,7 +122,7 @@ public class MenuSpider : MonoBehaviour
 
     private void KillSpiderAndStartGame()
     {
-        var bestScore = PlayerPrefs.GetInt("GO_OfflineBestScore", 0);
+        var bestScore = PlayerPrefs.GetInt(PointsController.PP_OfflineBestScore, 0);
         var showContinueAdditional = bestScore > 0 ? true : false;
         if (AppLovinController.instance.IsRewardedAdAvailable() && showContinueAdditional)
         {
