@@ -1,4 +1,4 @@
-// The rules that the game's jobs rest on: waves, spawns, groups, the cream trail, points and combos,
+// The rules that the game rests on: waves, spawns, groups, the cream trail, points and combos,
 // best messages, killer time, the spotlight and camera limits, the shop and the player's save.
 using System;
 using System.Collections.Generic;

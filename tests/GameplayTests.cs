@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-public class JobTests
+public class GameplayTests
 {
     static Vector2 Pos(Component c) => c.transform.position;
     static bool Alive(Component c) => c != null && c.gameObject.activeInHierarchy;
